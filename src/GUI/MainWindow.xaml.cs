@@ -66,6 +66,8 @@ namespace WebGrabber
             //Create a environment for webview2
             WebViewEnv = await CoreWebView2Environment.CreateAsync(null, GetWebViewCacheFolder(), options);
             await this.Browser.EnsureCoreWebView2Async(WebViewEnv);
+            storage = new Storage();
+            this.Browser.CoreWebView2.AddHostObjectToScript("storage", storage);
             Application.Current.ShutdownMode = ShutdownMode.OnMainWindowClose;
             this.Browser.CoreWebView2.Settings.IsPasswordAutosaveEnabled = true;
             this.Browser.NavigationCompleted += Browser_NavigationCompleted;
