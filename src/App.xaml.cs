@@ -1,5 +1,7 @@
 using System.Windows;
 
+[assembly: log4net.Config.XmlConfigurator(Watch = true)]
+
 namespace WebGrabber
 {
     /// <summary>
