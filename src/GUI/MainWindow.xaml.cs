@@ -62,7 +62,7 @@ namespace WebGrabber
 
         private async void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            CoreWebView2EnvironmentOptions options = new CoreWebView2EnvironmentOptions("--disable-web-security");
+            CoreWebView2EnvironmentOptions options = new CoreWebView2EnvironmentOptions();
             //Create a environment for webview2
             WebViewEnv = await CoreWebView2Environment.CreateAsync(null, GetWebViewCacheFolder(), options);
             await this.Browser.EnsureCoreWebView2Async(WebViewEnv);
