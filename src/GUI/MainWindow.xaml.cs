@@ -38,18 +38,14 @@ namespace WebGrabber
 
         public void resetLogPath()
         {
-            log4net.Repository.Hierarchy.Hierarchy hierarchy =
-                (log4net.Repository.Hierarchy.Hierarchy)LogManager.GetRepository();
-            foreach (var appender in hierarchy.GetAppenders())
+            foreach (var appender in LogManager.GetRepository().GetAppenders())
             {
+                var fileAppender = appender as log4net.Appender.FileAppender;
+                if (fileAppender != null)
                 {
-                    var fileAppender = appender as log4net.Appender.FileAppender;
-                    if (fileAppender != null)
-                    {
-                        string fileName = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-                        fileAppender.File = Path.Combine(fileName, PRODNAME, "logs/application.log");
-                        fileAppender.ActivateOptions();
-                    }
+                    string fileName = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+                    fileAppender.File = Path.Combine(fileName, PRODNAME, "logs/application.log");
+                    fileAppender.ActivateOptions();
                 }
             }
         }
