@@ -43,8 +43,8 @@ namespace WebGrabber
                 var fileAppender = appender as log4net.Appender.FileAppender;
                 if (fileAppender != null)
                 {
-                    string fileName = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-                    fileAppender.File = Path.Combine(fileName, PRODNAME, "logs/application.log");
+                    string appDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+                    fileAppender.File = Path.Combine(appDataFolder, PRODNAME, "logs/application.log");
                     fileAppender.ActivateOptions();
                 }
             }
@@ -52,8 +52,8 @@ namespace WebGrabber
 
         public String GetWebViewCacheFolder()
         {
-            var sExeFolder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-            return Path.Combine(sExeFolder, PRODNAME);
+            var appDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+            return Path.Combine(appDataFolder, PRODNAME);
         }
 
         private async void Window_Loaded(object sender, RoutedEventArgs e)
