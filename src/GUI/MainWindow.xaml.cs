@@ -93,15 +93,15 @@ namespace WebGrabber
             }
 
             ScriptConfig = Config.Get();
-            Rule targetScript = null;
+            Rule targetRule = null;
             if (ScriptConfig != null)
             {
-                targetScript =  ScriptConfig.Match(Browser.Source.AbsoluteUri);
+                targetRule =  ScriptConfig.Match(Browser.Source.AbsoluteUri);
             }
 
-            if(targetScript != null)
+            if(targetRule != null)
             {
-                await this.ExecuteScripts(targetScript.script);
+                await this.ExecuteScripts(targetRule.script);
             }
         }
 
